@@ -45,6 +45,7 @@ namespace LanmeVan
             }
             catch
             {
+                throw;
             }
 
             string Result;
@@ -68,11 +69,11 @@ namespace LanmeVan
             }
             catch (SqlException)
             {
-                Result = string.Empty;
+                throw;
             }
             catch (Exception)
             {
-                Result = string.Empty;
+                throw;
             }
             finally
             {
