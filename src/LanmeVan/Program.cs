@@ -48,7 +48,6 @@ namespace LanmeVan
                 throw;
             }
 
-            string Result;
             string buffer = string.Empty;
             SqlConnection Cnn = new SqlConnection(DataConnection);
             try
@@ -65,7 +64,6 @@ namespace LanmeVan
                         }
                     }
                 }
-                Result = buffer;
             }
             catch (SqlException)
             {
@@ -80,7 +78,7 @@ namespace LanmeVan
                 if (Cnn != null)
                     Cnn.Dispose();
             }
-            return Result;
+            return buffer;
         }
     }
 }
